@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Data;
-using Utilita;
+using UtilitiesFunc;
 
 using System.Collections.ObjectModel;
 
