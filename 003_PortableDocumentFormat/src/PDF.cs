@@ -422,11 +422,12 @@ namespace PortableDocumentFormat
                     gfx.DrawRectangle(tabella_colore, (pos_x - XUnit.FromPoint(10)).Point, (pos_y_tmp - XUnit.FromPoint(10)).Point, larghezza + 10, altezza + 10); //posX posY Altezza Larghezza
 
                     addPage();//aggiungiamo una pagina nuova
+                    pos_y_tmp = pos_y;
                 }
             }
             altezza = (pos_y - pos_y_tmp).Point;
-            // After a page break pos_y_tmp still holds the y from the previous page. The final
-            // frame height comes from that value.
+            // After a page break pos_y_tmp is the top of the text on the new page, so the final
+            // frame covers only the part written there.
             gfx.DrawRectangle(tabella_colore, (pos_x - XUnit.FromPoint(10)).Point, (pos_y_tmp - XUnit.FromPoint(10)).Point, larghezza + 10, altezza + 10); //posX posY Altezza Larghezza
         }
 
