@@ -116,7 +116,7 @@ namespace UtilitiesFunc
                             // text with leading spaces goes to Fill instead.
                             case string s when s.StartsWith("DELETE"):
                                 dsn.DeleteCommand = query;//imposta il comando di eliminazione dell'OdbcDataAdapter sul comando digitato
-                                dsn.Update(dt);   //Aggiorna il database con il contenuto della DataTable
+                                query.ExecuteNonQuery();   //Esegue l'eliminazione sul database, la DataTable resta vuota
                                 break;
                             // Fill executes any command text, so non-DELETE statements such as
                             // INSERT or UPDATE run here too.
