@@ -1,0 +1,6 @@
+namespace WpfExample
+{
+    public partial class App : System.Windows.Application
+    {
+    }
+}
