@@ -693,6 +693,7 @@ namespace ToDoList
         public void ScriviXML()
         {
             string miadocumenti_path = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            System.IO.Directory.CreateDirectory(miadocumenti_path + "\\ToDoList");
             XML.XML FileXML = new XML.XML(miadocumenti_path + "\\ToDoList\\ToDoList", "ListaSchede", "");
             ObservableCollection<ObservableCollection<Tasks>> compiti = Properties["listaCompiti"] as ObservableCollection<ObservableCollection<Tasks>>;
             TabControl TabControl_ = Properties["tab"] as TabControl;
