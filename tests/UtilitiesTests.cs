@@ -27,11 +27,6 @@ namespace Tests
             Directory.CreateDirectory(cartella);
         }
 
-        private static string[] Righe(string file)
-        {
-            return File.ReadAllLines(file);
-        }
-
         [Fact]
         public void U1_database_select_insert_delete_query_errata_e_chiusura()
         {
@@ -59,7 +54,7 @@ namespace Tests
             log.Chiudi();
 
             Assert.Contains("tabella_che_non_esiste", File.ReadAllText("ERROR.LOG"));
-            Assert.Equal(new[] { "CONTROLLA FILE 'ERROR.LOG'", "Non sono riuscito a inviare la query", "Non sono connesso al DSN" }, Righe(file_log));
+            Assert.Equal(new[] { "CONTROLLA FILE 'ERROR.LOG'", "Non sono riuscito a inviare la query", "Non sono connesso al DSN" }, File.ReadAllLines(file_log));
         }
 
         [Fact]
@@ -71,7 +66,7 @@ namespace Tests
             Assert.Contains(log.filename, new[] { prima, dopo });
             log.Write("avvio", 1);
             log.Chiudi();
-            Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d \[DBG\] \|\| avvio$", Righe(log.filename).Last());
+            Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d \[DBG\] \|\| avvio$", File.ReadAllLines(log.filename).Last());
         }
 
         [Fact]
@@ -87,8 +82,8 @@ namespace Tests
             log.Write("errore", 3, new InvalidOperationException("dettaglio dell'errore"));
             log.Write("errore senza eccezione", 3);
             log.Chiudi();
-            Assert.Equal(new[] { "info", "attenzione", "CONTROLLA FILE 'ERROR.LOG'", "errore", "errore senza eccezione" }, Righe(semplice));
-            string[] errori = Righe("ERROR.LOG");
+            Assert.Equal(new[] { "info", "attenzione", "CONTROLLA FILE 'ERROR.LOG'", "errore", "errore senza eccezione" }, File.ReadAllLines(semplice));
+            string[] errori = File.ReadAllLines("ERROR.LOG");
             Assert.StartsWith("ERRORE DEL ", errori[1]);
             Assert.Contains("System.InvalidOperationException: dettaglio dell'errore", errori[3]);
 
@@ -98,7 +93,7 @@ namespace Tests
             log.Write("verbose", -1);
             log.Write("attenzione", 2);
             log.Chiudi();
-            Assert.Equal(new[] { "[DBG] || debug", "[WRN] || attenzione" }, Righe(completo).Select(r => r.Substring(20)));
+            Assert.Equal(new[] { "[DBG] || debug", "[WRN] || attenzione" }, File.ReadAllLines(completo).Select(r => r.Substring(20)));
         }
 
         [Fact]

@@ -43,7 +43,7 @@ namespace PdfExample
             pdf.footer("Fine del documento", 1);
 
             pdf.salva(args[0], args[1]);
-            Console.WriteLine("Scritto " + Path.Combine(args[0], args[1].EndsWith(".pdf") ? args[1] : args[1] + ".pdf"));
+            Console.WriteLine("Salvato " + args[1] + " in " + args[0]);
             return 0;
         }
     }
