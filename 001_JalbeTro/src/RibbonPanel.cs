@@ -106,7 +106,8 @@ namespace JalbeTro
             _itemsControl.ItemsPanel = new ItemsPanelTemplate(orientation);
 
             // Collega i contenuti del pannello ribbon
-            Binding binding = new Binding("ItemSource");
+            Binding binding = new Binding("ItemsSource");
+            binding.Source = this;
 
             _itemsControl.SetBinding(ItemsSourceProperty, binding);
             // The TabControl is the panel's only child; the focus and double-click handlers reach
@@ -254,7 +255,8 @@ namespace JalbeTro
             SetBinding(FontSizeProperty, bindFontSize);
 
             // Binding inerente al contenuto di uno specifico gruppo di comandi ribbon
-            Binding binding = new Binding("ItemSource");
+            Binding binding = new Binding("ItemsSource");
+            binding.Source = this;
             _itemsControl.SetBinding(ItemsSourceProperty, binding);
 
             AddChild(_itemsControl);

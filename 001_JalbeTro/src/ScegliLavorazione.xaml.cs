@@ -63,8 +63,8 @@ namespace JalbeTro
             }
             if (inizio_TEXT.Text != "")
             {
-                // Non-empty text must be an integer, or int.Parse throws.
-                this.inizio = int.Parse(inizio_TEXT.Text);
+                // Text that is not an integer leaves inizio at 0, as empty text does.
+                int.TryParse(inizio_TEXT.Text, out this.inizio);
             }
             Close();
         }

@@ -54,11 +54,15 @@ namespace JalbeTro
         {
             get
             {
-                if (_ItemSource == null)
+                if (_ItemSource != GetValue(ItemSourceProperty))
                 {
-                    // The first read caches the collection held by the property and subscribes to
-                    // it once, so every later add, remove or reset rebuilds all rows through
-                    // Aggiorna.
+                    // The collection held by the property is cached and subscribed once; when a
+                    // new one is assigned, the old one is left and the new one followed, so every
+                    // later add, remove or reset rebuilds all rows through Aggiorna.
+                    if (_ItemSource != null)
+                    {
+                        _ItemSource.CollectionChanged -= OnCollectionChanged;
+                    }
                     _ItemSource = (ObservableCollection<object>)GetValue(ItemSourceProperty);
                     _ItemSource.CollectionChanged += new NotifyCollectionChangedEventHandler(OnCollectionChanged);
                 }
@@ -270,14 +274,22 @@ namespace JalbeTro
 
         public void Delete(int indice)
         {
-            // The child index is taken as the row index. This matches only when every row put
-            // exactly one child into each grid.
+            // Every child in row indice is removed, and the children of the rows below move up
+            // one row, so a row may hold several cells.
             if (indice >= 0 && indice < scroll_grid.RowDefinitions.Count)
             {
                 scroll_grid.RowDefinitions.RemoveAt(indice);
-                scroll_grid.Children.RemoveAt(indice);
                 freeze_grid.RowDefinitions.RemoveAt(indice);
-                freeze_grid.Children.RemoveAt(indice);
+                foreach (Grid griglia in new[] { scroll_grid, freeze_grid })
+                {
+                    foreach (UIElement elemento in griglia.Children.Cast<UIElement>().ToList())
+                    {
+                        if (Grid.GetRow(elemento) == indice)
+                            griglia.Children.Remove(elemento);
+                        else if (Grid.GetRow(elemento) > indice)
+                            Grid.SetRow(elemento, Grid.GetRow(elemento) - 1);
+                    }
+                }
             }
         }
 
@@ -301,6 +313,9 @@ namespace JalbeTro
 
         public Table()
         {
+            // Each table gets its own header collection, so header elements never end up shared
+            // with another table.
+            Header = new Collection<UIElement>();
             // The template is applied at construction so that the grid fields are set before any
             // property callback uses them.
             ApplyTemplate();
