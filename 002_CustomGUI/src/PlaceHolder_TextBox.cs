@@ -58,9 +58,9 @@ namespace CustomGUI
         private static void OnPlaceholderChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             PlaceHolder_TextBox tb = d as PlaceHolder_TextBox;
-            // Inside this callback the property already holds the new value, so this comparison
-            // matches and Text is replaced by the new hint.
-            if ((string)e.NewValue == tb.Placeholder)
+            // Only a box still showing the old hint (or nothing, before the first hint) takes the
+            // new hint; text typed or bound into the box stays.
+            if (tb.Text == (string)e.OldValue)
             {
                 tb.Text = (string)e.NewValue;
             }
