@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using PdfSharp.Drawing;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.Content;
@@ -232,6 +233,23 @@ namespace Tests
             Assert.True(pagina.rettangoli[2][3] > 2 * pagina.rettangoli[0][3]);
             Assert.Contains("riga due", pagina.testi);
             Assert.Equal(Parole(20), string.Join(" ", pagina.testi.Where(t => t.StartsWith("parola"))));
+        }
+
+        [Fact]
+        public void P5_tabella_piena_parola_piu_larga_della_cella_e_riga_alta_in_fondo()
+        {
+            PDF pdf = new PDF();
+            List<List<string>> parola_lunga = new List<List<string>> { new List<string> { "Precipitevolissimevolmente e poi" } };
+            // una parola più larga della cella resta da sola sulla sua riga
+            Assert.True(Task.Run(() => pdf.tabella(parola_lunga, XColors.Black, XBrushes.Black, 60)).Wait(10000));
+            // una riga di molte righe di testo vicino al fondo va sulla pagina nuova
+            pdf.pos_y = XUnit.FromPoint(700);
+            pdf.tabella(new List<List<string>> { new List<string> { Parole(60) } }, XColors.Black, XBrushes.Black);
+            List<Pagina> pagine = Salva(pdf);
+
+            Assert.Equal(new[] { "Pag. 1", "Precipitevolissimevolmente", "e poi", "Segue >>" }, pagine[0].testi);
+            Assert.Equal(2, pagine.Count);
+            Assert.All(pagine.SelectMany(p => p.rettangoli), r => Assert.True(r[1] >= 0));
         }
 
         [Fact]

@@ -449,6 +449,11 @@ namespace PortableDocumentFormat
 
             for (int n_riga = 0; n_riga < righe; n_riga++)
             {
+                // A row that would pass Height - 70 goes to a new page, as in addY and entra.
+                if (pos_y + XUnit.FromPoint(altezza) > pdfPage.Height - XUnit.FromPoint(70))
+                {
+                    addPage();
+                }
                 double x = 25;
                 for (int n_colonna = 0; n_colonna < colonne; n_colonna++)
                 {
@@ -517,8 +522,8 @@ namespace PortableDocumentFormat
 
                             // Words are dropped from the end until the text is under the cell
                             // width minus 10 pt of padding. Each try measures the whole joined
-                            // line again.
-                            if (res.Width >= (larghezza - 10))
+                            // line again. A single word wider than that stays alone on its line.
+                            if (res.Width >= (larghezza - 10) && split_.Count > 1)
                             {
                                 da_rimettere_alla_colonna.Insert(0, split_[split_.Count - 1]);
                                 split_.RemoveAt(split_.Count - 1);
@@ -568,9 +573,9 @@ namespace PortableDocumentFormat
                 // Row height = (font height + spacing) × the most lines in any cell. spacing must
                 // be a whole number of points, because its text form is read with int.Parse.
                 altezza = (font.Height + (int.Parse(spacing.Point.ToString()))) * max_restituita;
-                // Makes sure there is room before the row is drawn. A break here draws "Segue >>"
-                // and starts the row on the new page.
-                entra(2);
+                // Makes sure there is room for the row's lines plus one before the row is drawn. A
+                // break here draws "Segue >>" and starts the row on the new page.
+                entra(max_restituita + 1);
 
                 foreach (List<string> i in tabbbb)
                 {
