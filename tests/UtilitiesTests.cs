@@ -82,7 +82,7 @@ namespace Tests
             log.Write("errore", 3, new InvalidOperationException("dettaglio dell'errore"));
             log.Write("errore senza eccezione", 3);
             log.Chiudi();
-            Assert.Equal(new[] { "info", "attenzione", "CONTROLLA FILE 'ERROR.LOG'", "errore", "errore senza eccezione" }, File.ReadAllLines(semplice));
+            Assert.Equal(new[] { "info", "debug", "attenzione", "CONTROLLA FILE 'ERROR.LOG'", "errore", "errore senza eccezione" }, File.ReadAllLines(semplice));
             string[] errori = File.ReadAllLines("ERROR.LOG");
             Assert.StartsWith("ERRORE DEL ", errori[1]);
             Assert.Contains("System.InvalidOperationException: dettaglio dell'errore", errori[3]);
@@ -110,7 +110,7 @@ namespace Tests
 
             excel.NomeFoglio(2, "Secondo");
             List<List<string>> righe = Enumerable.Range(1, 5).Select(i => new List<string> { "riga" + i, i.ToString() }).ToList();
-            excel.WriteExcel(righe, 3, 1, 2);
+            excel.WriteExcel(righe, 3, 2, 2);
             Assert.True(excel.Close());
 
             using (XLWorkbook cartella_xl = new XLWorkbook(file))
@@ -119,9 +119,10 @@ namespace Tests
             }
             excel = new Excel();
             Assert.True(excel.Open(file));
-            Assert.Equal(new[] { "", "" }, excel.ReadExcel(2, 2));
-            Assert.Equal(righe[2], excel.ReadExcel(3, 2));
-            Assert.Equal(righe[4], excel.ReadExcel(5, 2));
+            // dalla riga 3 tutte le liste, a partire dalla colonna B: si legge fino all'ultima colonna usata
+            Assert.Equal(new[] { "", "", "" }, excel.ReadExcel(2, 2));
+            Assert.Equal(righe[0].Prepend(""), excel.ReadExcel(3, 2));
+            Assert.Equal(righe[4].Prepend(""), excel.ReadExcel(7, 2));
             Assert.Equal(new[] { "", "Rossi", "007" }, excel.ReadExcel(2));
             excel.Close();
 
@@ -145,6 +146,7 @@ namespace Tests
             // senza inizio si parte dalla lunghezza del segnaposto, senza fine si va in fondo
             Assert.Equal("cdef", u.ExtractBetween("abcdef", "XY", "Z"));
             Assert.Equal("", u.ExtractBetween("", "a", "b"));
+            Assert.Equal("", u.ExtractBetween("Nome:", ":", ";"));
 
             Assert.Equal("via Roma ", u.sina("via Roma 3, Milano", "3"));
             Assert.Equal("via Roma", u.sina("via Roma", "#"));
@@ -195,6 +197,8 @@ namespace Tests
             Assert.True(u.risolviCF("DNGGPP70C12F839K", "D'ANGELO GIUSEPPE", out cognome, out nome));
             Assert.Equal(("DANGELO", "GIUSEPPE"), (cognome, nome));
             Assert.False(u.risolviCF("XXXYYY80A01H501U", "ROSSI MARIO", out cognome, out nome));
+            // il nome trovato per primo, poi un cognome che non corrisponde
+            Assert.False(u.risolviCF("BNCMRA80A01H501U", "MARIO ROSSI", out cognome, out nome));
 
             CultureInfo cultura = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
@@ -204,6 +208,9 @@ namespace Tests
                 Assert.Equal(("BIANCHI", "LAURA", "05/08/1985", "Donna"), (cognome, nome, data, sesso));
                 u.risolviCF("RSSMRA80T21H501U", "ROSSI MARIO", out cognome, out nome, out data, out sesso);
                 Assert.Equal(("21/12/1980", "Uomo"), (data, sesso));
+                // un anno a due cifre dopo quello corrente è del secolo scorso
+                u.risolviCF("RSSMRA28A01H501U", "ROSSI MARIO", out cognome, out nome, out data, out sesso);
+                Assert.Equal("01/01/1928", data);
                 u.risolviCF("XXXYYY80A01H501U", "ROSSI MARIO", out cognome, out nome, out data, out sesso);
                 Assert.Equal(("", "Uomo"), (data, sesso));
             }

@@ -60,8 +60,8 @@ namespace UtilitiesFunc
                 {
                     MessageBox.Show("Non sono riuscito a connettermi al DSN");
                     // Level 4 in LogFile.Write calls Environment.Exit, so execution never returns
-                    // here after logging.
-                    log.Write("Non sono riuscito a connettermi al DSN", 4, ex);
+                    // here after logging. With no handler the log goes to LogFile's default file.
+                    (log ?? new LogFile()).Write("Non sono riuscito a connettermi al DSN", 4, ex);
                 }
             }
             else//in caso contrario
@@ -82,7 +82,7 @@ namespace UtilitiesFunc
                 catch (Exception ex) //in caso contrario
                 {
                     MessageBox.Show("Non sono riuscito a connettermi al DSN");
-                    log.Write("Non sono riuscito a connettermi al DSN", 4, ex);
+                    (log ?? new LogFile()).Write("Non sono riuscito a connettermi al DSN", 4, ex);
                 }
             }
         }
@@ -132,7 +132,7 @@ namespace UtilitiesFunc
                         // reported in another language is not retried.
                         if (ex.Message.Contains("Non si dispone delle autorizzazioni"))//se l'eccezione è quella relativa ai permessi inadempiuti riprova fino a 30 volte
                         {
-                            log.Write("Attenzione Database già in uso, riprovo", 3, ex);
+                            log?.Write("Attenzione Database già in uso, riprovo", 3, ex);
                             if (retries < 30)
                             {
                                 retries++;
@@ -140,10 +140,10 @@ namespace UtilitiesFunc
                                 continue;
                             }
                             else
-                                log.Write("Attenzione Database già in uso! ESCO", 4, ex);
+                                log?.Write("Attenzione Database già in uso! ESCO", 4, ex);
                         }
                         else
-                            log.Write("Non sono riuscito a inviare la query", 3, ex);//in caso contrario restituisce una segnalazione  di errore alla query digitata
+                            log?.Write("Non sono riuscito a inviare la query", 3, ex);//in caso contrario restituisce una segnalazione  di errore alla query digitata
                     }
                     // This is reached after success or a non-retried failure, so a failed query
                     // still returns the empty or partly filled table. Only a closed connection
@@ -153,19 +153,20 @@ namespace UtilitiesFunc
             }
             else//in caso contrario restituisce una segnalazione  che non ha eseguito la query perchè non connesso al database
             {
-                log.Write("Non sono connesso al DSN", 3);
+                log?.Write("Non sono connesso al DSN", 3);
                 dt = null;
             }
             return dt;//Restituisce un oggetto di tipo data table
         }
 
         /// <summary>
-        /// Chiude la connessione Odbc
+        /// Chiude la connessione Odbc o OLE
         /// </summary>
         public void Close()
         {
-            // Only the ODBC connection is closed; conn_ole is never closed here.
-            conn_odbc.Close();
+            // Closes whichever connection this instance opened.
+            conn_odbc?.Close();
+            conn_ole?.Close();
         }
     }
 }

@@ -84,7 +84,7 @@ namespace UtilitiesFunc
                     Range intervalloUtilizzato = foglio.UsedRange;
                     // The width comes from the used range, so every column up to the right edge of
                     // the used data is read, and empty cells come back as empty strings.
-                    int colonne = intervalloUtilizzato.Columns.Count;
+                    int colonne = intervalloUtilizzato.Column + intervalloUtilizzato.Columns.Count - 1;
                     // A row below 1 is not read, and the result stays an empty array.
                     if (riga >= 1)
                     {
@@ -194,17 +194,15 @@ namespace UtilitiesFunc
                     int indice_colonna = 0;
                     if (riga >= 1)
                     {
-                        // The row index is used both as the sheet row and as the index into the
-                        // outer list, so only rows riga through Count are written: with riga 3 and
-                        // 5 lists, lists 3 to 5 go to sheet rows 3 to 5 and lists 1 and 2 are
-                        // skipped.
-                        for (int indice_riga = riga; indice_riga <= righe; indice_riga++)
+                        // Every list is written, the first one to sheet row riga: with riga 3 and
+                        // 5 lists, lists 1 to 5 go to sheet rows 3 to 7.
+                        for (int indice_riga = riga; indice_riga < riga + righe; indice_riga++)
                         {
                             mf.scrivi("Scrivo riga " + indice_riga);
 
                             for (int i = ini_col; indice_colonna < colonne; i++)
                             {
-                                foglio.Cells[indice_riga, i] = cosa_scrivere[indice_riga - 1][indice_colonna];
+                                foglio.Cells[indice_riga, i] = cosa_scrivere[indice_riga - riga][indice_colonna];
                                 indice_colonna++;
                             }
                             indice_colonna = 0;

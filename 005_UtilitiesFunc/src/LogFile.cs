@@ -56,9 +56,8 @@ namespace UtilitiesFunc
             }
             else
             {
-                // No minimum level is set on this branch, so Serilog's default of Information
-                // drops levels 1 (Debug) and -1 (Verbose).
-                logOptions.WriteTo.File(filename,
+                logOptions.MinimumLevel.Debug()
+                            .WriteTo.File(filename,
                              outputTemplate: "{Message}{NewLine}",
                              fileSizeLimitBytes: (int)Math.Pow(2, 30),
                              rollingInterval: RollingInterval.Infinite,
@@ -112,7 +111,7 @@ namespace UtilitiesFunc
                     {
                         LogFile log_error = new LogFile("FATALERR.LOG");
                         log_error.Write("======================================================================================");
-                        log_error.Write("ERRORE DEL " + DateTime.Now.ToString("dd/MM/yyyy - hh:mm:ss"));
+                        log_error.Write("ERRORE DEL " + DateTime.Now.ToString("dd/MM/yyyy - HH:mm:ss"));
                         log_error.Write("======================================================================================");
                         log_error.Write(ex.ToString());
                         log_error.Chiudi();
@@ -120,8 +119,8 @@ namespace UtilitiesFunc
                         logger.Fatal("CONTROLLA FILE 'FATALERR.LOG'");
                     }
                     logger.Fatal(messaggio);
-                    // Exit code 0 is used even on a fatal error, and code after Write never runs.
-                    Environment.Exit(0);
+                    // The process ends with exit code 1, and code after Write never runs.
+                    Environment.Exit(1);
                     break;
 
                 case -1:

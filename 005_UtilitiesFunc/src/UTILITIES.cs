@@ -46,9 +46,10 @@ namespace UtilitiesFunc
                 else
                 {
                     // The search starts one character after the start point, so an end marker
-                    // placed right at the start point is skipped. A missing end marker means the
-                    // cut runs to the end of the text.
-                    to = stringa.IndexOf(compresoTra_FINE, totpos1 + 1);
+                    // placed right at the start point is skipped; a start point at the end of the
+                    // text searches from there. A missing end marker means the cut runs to the end
+                    // of the text.
+                    to = stringa.IndexOf(compresoTra_FINE, Math.Min(totpos1 + 1, stringa.Length));
                     if (to < 0)
                     { to = stringa.Length; }
                 }
@@ -478,7 +479,7 @@ namespace UtilitiesFunc
                 //se sono qui è perché è restata pendente la pulizia se da preferenza alla vocale nel cognome
                 if (pulizia.Length > 0)
                 {
-                    nome = pulizia.Substring(0, pulizia.IndexOf("_"));
+                    nome = pulizia.Split('_')[0];
                     foreach (string n in dividi_parole(nome))
                     {
                         denominazione_parti.Remove(n);
@@ -496,6 +497,8 @@ namespace UtilitiesFunc
             if (risolviCF(cf, denominazione, out cognome, out nome))
             {
                 string anno = cf.Substring(6, 2);
+                // A two-digit year after the current one belongs to the previous century.
+                anno = (int.Parse(anno) > DateTime.Now.Year % 100 ? "19" : "20") + anno;
                 string mese = cf.Substring(8, 1);
                 string giorno = cf.Substring(9, 2);
                 // The day has 40 added for women. For example "45" means day 5 and sesso becomes
@@ -548,7 +551,7 @@ namespace UtilitiesFunc
                 }
                 // The month letter is turned into an Italian month name, so parsing depends on the
                 // current culture knowing those names. An unknown letter leaves mesecf empty and
-                // Parse throws. The two-digit year is expanded by the calendar's rule.
+                // Parse throws.
                 DateTime data = DateTime.Parse(giorno + "/" + mesecf + "/" + anno);
                 data_nascita = data.ToString("dd/MM/yyyy");
             }

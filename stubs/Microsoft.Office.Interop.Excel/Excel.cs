@@ -178,6 +178,9 @@ namespace Microsoft.Office.Interop.Excel
             this.per_colonne = per_colonne;
         }
 
+        /// <summary>Numero della prima colonna dell'intervallo.</summary>
+        public int Column => prima_colonna;
+
         /// <summary>Lo stesso intervallo contato per colonne.</summary>
         public Range Columns => new Range(foglio, prima_riga, prima_colonna, ultima_riga, ultima_colonna, true);
 
