@@ -68,6 +68,8 @@ namespace Tests
             file.apri_nodo("c", null, "foglia");
             XDocument doc = Salva(file, nome);
             Assert.Equal("foglia", doc.Root.Element("a").Element("b").Element("c").Value);
+            // dopo salva il file non resta aperto
+            File.Open(nome + ".xml", FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
         }
     }
 }

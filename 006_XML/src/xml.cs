@@ -108,9 +108,9 @@ namespace XML
             // WriteEndDocument also closes every element still open, including the root, so
             // unmatched apri_nodo calls are closed here.
             xmlWriter.WriteEndDocument();
-            // Flush pushes buffered output to the file but does not close the writer or release
-            // the file handle.
+            // Flush pushes buffered output to the file, and Close releases the file handle.
             xmlWriter.Flush();
+            xmlWriter.Close();
         }
     }
 }
