@@ -68,7 +68,7 @@ namespace ToDoList
             DataGridRow ROW = (DataGridRow)data.ItemContainerGenerator.ContainerFromItem(data.Items[data.SelectedIndex]);
             // Clearing the per-item details setting first lets the value assigned below take
             // effect.
-            data.ClearDetailsVisibilityForItem(ROW);
+            data.ClearDetailsVisibilityForItem(ROW.Item);
             
             if (ST.IsChecked == true)
             {
@@ -100,7 +100,9 @@ namespace ToDoList
             string comboBoxID = GetCurrentComboBoxId(sender);
             string comboboxname = (sender as ComboBox).Name;
 
-            int selectedIndex = data_grid.SelectedIndex;
+            // The selected task is looked up in the collection, since the grid's own index follows
+            // the sorted view.
+            int selectedIndex = tasks.IndexOf(data_grid.SelectedItem as Tasks);
 
             // A bitwise & evaluates both sides, but both are plain checks here. An edit runs only
             // with a selected row and a non-null combo value.
@@ -170,7 +172,7 @@ namespace ToDoList
             DataGrid data_grid = Properties["data"] as DataGrid;
             ObservableCollection<Tasks> tasks = Properties["compiti"] as ObservableCollection<Tasks>;
             TableGrid myTable = null;
-            int selectedIndex = data_grid.SelectedIndex;
+            int selectedIndex = tasks.IndexOf(data_grid.SelectedItem as Tasks);
             dynamic textbox;
             string finestra;
             bool not=false;
@@ -226,7 +228,7 @@ namespace ToDoList
         {
             System.Windows.Controls.Button pulsante = sender as System.Windows.Controls.Button;
             DataGrid datagrid_compiti = Properties["data"] as DataGrid;
-            int selectedIndex = datagrid_compiti.SelectedIndex;
+            int selectedIndex = ListaCompiti[GetCurrentTabId()].IndexOf(datagrid_compiti.SelectedItem as Tasks);
             int pos_inLista = Grid.GetRow(pulsante);                                      // Prende la posizione dell'elemento all'interno della Grid
             TableGrid myTable = (((sender as Button).Parent as Grid).TemplatedParent as TableGrid);
             

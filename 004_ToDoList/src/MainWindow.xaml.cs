@@ -132,8 +132,9 @@ namespace ToDoList
                     // window first restores without a prior maximize or minimize, width becomes 0.
                     saved_width = this.Width;
                     System.Windows.Forms.Screen screen = System.Windows.Forms.Screen.FromHandle(new WindowInteropHelper(this).Handle);
-                    double Larg_schermo = screen.Bounds.Width;
-                    // Width is set to the full pixel width of the monitor holding the window.
+                    // The monitor's pixels are turned into device-independent units by the display scale.
+                    double Larg_schermo = screen.Bounds.Width / System.Windows.Media.VisualTreeHelper.GetDpi(this).DpiScaleX;
+                    // Width is set to the full width of the monitor holding the window.
                     this.Width = Convert.ToInt32(Larg_schermo);
                     break;
                 case "Normal":
