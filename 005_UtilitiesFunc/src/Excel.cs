@@ -125,7 +125,6 @@ namespace UtilitiesFunc
                 try
                 {
                     foglio = workbook.Worksheets[indice_foglio];
-                    Range intervalloUtilizzato = foglio.UsedRange;
                     MessageFrame mf = new MessageFrame(1);
                     mf.scrivi("Sto scrivendo il file excel");
                     int colonne = cosa_scrivere.Count;
@@ -185,7 +184,6 @@ namespace UtilitiesFunc
                 try
                 {
                     foglio = workbook.Worksheets[indice_foglio];
-                    Range intervalloUtilizzato = foglio.UsedRange;
                     MessageFrame mf = new MessageFrame(4);
                     int righe = cosa_scrivere.Count;
                     // The width comes from the first inner list only; a shorter later list throws

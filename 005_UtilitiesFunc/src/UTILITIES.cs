@@ -20,8 +20,7 @@ namespace UtilitiesFunc
         //ritorna Direcotory corrente
         public string CurDir ()
         {
-            string cd = Environment.CurrentDirectory.ToUpper();
-            return cd;
+            return Environment.CurrentDirectory.ToUpper();
         }
         //Limita una stringq fra due subStringhe
         public string ExtractBetween(string stringa, string compresoTra_INIZIO, string compresoTra_FINE)
@@ -33,8 +32,7 @@ namespace UtilitiesFunc
                 {
                     compresoTra_INIZIO.Replace("\r\n", "");
                 }
-                int pos1_length = 0;
-                pos1_length = compresoTra_INIZIO.Length;
+                int pos1_length = compresoTra_INIZIO.Length;
                 // A missing start marker counts as position 0, so the cut then begins at the
                 // marker's length from the start of the text, not at the start marker itself.
                 int totpos1 = (((pos1 >= 0) ? pos1 : 0)) + pos1_length;
@@ -68,8 +66,7 @@ namespace UtilitiesFunc
                 int pos = stringa.IndexOf(blocco);
 
                 if (pos == -1) return stringa;
-                string s = stringa.Substring(0, pos);
-                return s;
+                return stringa.Substring(0, pos);
             }
             else return stringa;
         }
@@ -82,8 +79,7 @@ namespace UtilitiesFunc
 
                 if (pos == -1) return stringa;
                 // An empty blocco is found at index 0, so the whole string comes back trimmed.
-                string s = stringa.Substring(pos + blocco.Length).Trim();
-                return s;
+                return stringa.Substring(pos + blocco.Length).Trim();
             }
             else return stringa;
         }
@@ -109,14 +105,14 @@ namespace UtilitiesFunc
             }           
             int miss = 0;
             int a = 0;
-            byte[] ascii234 = Encoding.ASCII.GetBytes(stringa_1M);
+            byte[] ascii = Encoding.ASCII.GetBytes(stringa_1M);
             while (a < stringa_1M.Length)
             {
                 //verifico se i caratteri sono di verso diverso
                 if (stringa_1M.Substring(a, 1) != stringa_2M.Substring(a, 1)) 
                 {
                     //le vocali sono meno importanti
-                    if(ascii234[a] == 65 | ascii234[a] == 69 | ascii234[a] == 73 | ascii234[a] == 79 | ascii234[a] == 85) 
+                    if(ascii[a] == 65 | ascii[a] == 69 | ascii[a] == 73 | ascii[a] == 79 | ascii[a] == 85) 
                     {
                         miss = miss + 1;
                     }
@@ -145,26 +141,26 @@ namespace UtilitiesFunc
             string depurata = string.Empty;
             List<int> depurazione = new List<int>();
 
-            byte[] ascii234 = Encoding.ASCII.GetBytes(stringa.ToUpper());
+            byte[] ascii = Encoding.ASCII.GetBytes(stringa.ToUpper());
 
-            foreach (byte a234 in ascii234)
+            foreach (byte codice in ascii)
             {
                 // Only the bytes for A to Z are kept. Encoding.ASCII turns characters outside
                 // ASCII, such as accented letters, into '?' (63), so they are dropped rather than
                 // kept as their base letter.
-                if (a234 > 64 & a234 < 91)
+                if (codice > 64 & codice < 91)
                 {
-                    depurazione.Add(a234);
+                    depurazione.Add(codice);
                 }
             }
 
-            int x234 = 0;
+            int indice = 0;
             byte[] nuovoascii = new byte[depurazione.Count];
 
-            foreach (int a234 in depurazione)
+            foreach (int codice in depurazione)
             {
-                nuovoascii[x234] = System.Convert.ToByte(a234);
-                x234++;
+                nuovoascii[indice] = System.Convert.ToByte(codice);
+                indice++;
             }
             depurata = System.Text.Encoding.ASCII.GetString(nuovoascii);
             return depurata;
@@ -334,14 +330,14 @@ namespace UtilitiesFunc
                     //NEL CASO DI CHIAVI MULTIPLE
                     List<string> consonanti = new List<string>();
                     List<string> vocali = new List<string>();
-                    foreach (var letteras in pulizia.ToUpper())
+                    foreach (var lettera in pulizia.ToUpper())
                     {
-                        if (letteras == 'A' | letteras == 'E' | letteras == 'I' | letteras == 'O' | letteras == 'U')
+                        if (lettera == 'A' | lettera == 'E' | lettera == 'I' | lettera == 'O' | lettera == 'U')
                         {
-                            vocali.Add(letteras.ToString());
+                            vocali.Add(lettera.ToString());
                         }
-                        else if (letteras == '_') { }
-                        else consonanti.Add(letteras.ToString());
+                        else if (lettera == '_') { }
+                        else consonanti.Add(lettera.ToString());
                     }
                     //1. cognome
                     string c1 = string.Empty; //stringa di comodo
@@ -561,7 +557,7 @@ namespace UtilitiesFunc
         {
             // An empty start marker gives position 0, so this keeps everything before ".P7M". The
             // loop below then strips every folder, leaving only the file name.
-            string nomefile = (ExtractBetween(filepath.ToUpper(), "", ".P7M"));
+            string nomefile = ExtractBetween(filepath.ToUpper(), "", ".P7M");
             while (true)
             {
                 if (nomefile.Contains(@"\"))
@@ -656,13 +652,11 @@ namespace UtilitiesFunc
         public int asc (char str)
         {
             // A character outside ASCII is encoded as '?', so the result is 63.
-            int d = Encoding.ASCII.GetBytes(str.ToString())[0];
-            return d;
+            return Encoding.ASCII.GetBytes(str.ToString())[0];
         }
         public byte[] asc (string str)
         {
-            byte[] d = Encoding.ASCII.GetBytes(str);
-            return d;
+            return Encoding.ASCII.GetBytes(str);
         }
     }
 } 
