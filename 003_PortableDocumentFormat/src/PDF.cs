@@ -104,24 +104,24 @@ namespace PortableDocumentFormat
                 pos_y += XUnit.FromPoint(add_y);
             }
 
-            XStringFormat centered_ = XStringFormats.TopLeft;
+            XStringFormat formato = XStringFormats.TopLeft;
 
             if (centered)
             {
-                centered_ = XStringFormats.Center;
+                formato = XStringFormats.Center;
             }
 
             string append = "";
-            bool counter = false;
-            // Each pass adds one word. Once counter is set, the next pass draws the collected line
-            // and leaves the loop.
+            bool riga_completa = false;
+            // Each pass adds one word. Once riga_completa is set, the next pass draws the collected
+            // line and leaves the loop.
             while (true)
             {
                 // An empty or short buffer always measures under the width, so the first word is
                 // taken even when it is wider than the page on its own.
-                XSize maxCharSize = gfx.MeasureString(append, tf.Font, centered_);
+                XSize maxCharSize = gfx.MeasureString(append, tf.Font, formato);
 
-                if (XUnit.FromPoint(maxCharSize.Width) < pdfPage.Width - (this.pos_x * 2) && !counter)
+                if (XUnit.FromPoint(maxCharSize.Width) < pdfPage.Width - (this.pos_x * 2) && !riga_completa)
                 {
                     append += split_cosa[0];
                     split_cosa.RemoveAt(0);
@@ -160,17 +160,17 @@ namespace PortableDocumentFormat
 
                     }
 
-                    maxCharSize = gfx.MeasureString(append, tf.Font, centered_);
+                    maxCharSize = gfx.MeasureString(append, tf.Font, formato);
 
                     // The line closes on a newline, when no words are left, or when the next word
                     // would pass the right edge (page width minus the default margin minus this
                     // line's x). The first two cases make sure the loop always ends.
-                    if (append.Contains("\n") || split_cosa.Count == 0 || XUnit.FromPoint(gfx.MeasureString(append + (split_cosa.Count > 0 ? split_cosa[0] : ""), tf.Font, centered_).Width) > (pdfPage.Width - this.pos_x - XUnit.FromPoint(pos_x)))
+                    if (append.Contains("\n") || split_cosa.Count == 0 || XUnit.FromPoint(gfx.MeasureString(append + (split_cosa.Count > 0 ? split_cosa[0] : ""), tf.Font, formato).Width) > (pdfPage.Width - this.pos_x - XUnit.FromPoint(pos_x)))
                     {
                         // Tabs are widened to two spaces only in the final line text, after all
                         // width measuring is done.
                         append = append.Replace("\t", "  ");
-                        counter = true;
+                        riga_completa = true;
                     }
 
                     append += " ";
@@ -181,7 +181,7 @@ namespace PortableDocumentFormat
                     // The trailing space added after every word is trimmed here. With Center
                     // format the text is centred on the rectangle, which runs from pos_x across
                     // the default text width.
-                    gfx.DrawString(append.TrimEnd(), tf.Font, colore, new XRect(pos_x, pos_y.Point, (pdfPage.Width - (this.pos_x * 2)).Point, maxCharSize.Height), centered_);
+                    gfx.DrawString(append.TrimEnd(), tf.Font, colore, new XRect(pos_x, pos_y.Point, (pdfPage.Width - (this.pos_x * 2)).Point, maxCharSize.Height), formato);
                     break;
                 }
             }
@@ -274,10 +274,10 @@ namespace PortableDocumentFormat
 
             }
 
-            bool counter = false;
+            bool riga_completa = false;
             while (true)
             {
-                if ((XUnit.FromPoint(maxCharSize.Width) < ((pdfPage.Width - XUnit.FromPoint(100)) / 3)) && !counter)
+                if ((XUnit.FromPoint(maxCharSize.Width) < ((pdfPage.Width - XUnit.FromPoint(100)) / 3)) && !riga_completa)
                 {
                     append += (split_cosa[0] + " ");
                     split_cosa.RemoveAt(0);
@@ -288,7 +288,7 @@ namespace PortableDocumentFormat
                         XUnit.FromPoint((gfx.MeasureString(append + (split_cosa.Count > 0 ? split_cosa[0] : ""), tmp_font, XStringFormats.TopLeft)).Width)
                         > ((pdfPage.Width - XUnit.FromPoint(100)) / 3))
                     {//se la riga corrente è uguale o più lunga del rettangolo lo accorciamo..
-                        counter = true;
+                        riga_completa = true;
                     }
                 }
                 else
@@ -301,7 +301,7 @@ namespace PortableDocumentFormat
                     {
                         append = "";
                         maxCharSize = gfx.MeasureString(append, tmp_font, XStringFormats.TopLeft);
-                        counter = false;
+                        riga_completa = false;
                         y += maxCharSize.Height + 1;
                     }
                     else
@@ -336,10 +336,10 @@ namespace PortableDocumentFormat
                 case 2: posX = pdfPage.Width - XUnit.FromPoint(50) - ((pdfPage.Width - XUnit.FromPoint(100)) / 3); break; //a dx
             }
 
-            bool counter = false;
+            bool riga_completa = false;
             while (true)
             {
-                if ((XUnit.FromPoint(maxCharSize.Width) < ((pdfPage.Width - XUnit.FromPoint(100)) / 3)) && !counter)
+                if ((XUnit.FromPoint(maxCharSize.Width) < ((pdfPage.Width - XUnit.FromPoint(100)) / 3)) && !riga_completa)
                 {
                     append += (split_cosa[0] + " ");
                     split_cosa.RemoveAt(0);
@@ -350,7 +350,7 @@ namespace PortableDocumentFormat
                         XUnit.FromPoint((gfx.MeasureString(append + (split_cosa.Count > 0 ? split_cosa[0] : ""), font, XStringFormats.TopLeft)).Width)
                         > ((pdfPage.Width - XUnit.FromPoint(100)) / 3))
                     {//se la riga corrente è uguale o più lunga del rettangolo lo accorciamo..
-                        counter = true;
+                        riga_completa = true;
                     }
                 }
                 else
@@ -364,7 +364,7 @@ namespace PortableDocumentFormat
                     {
                         append = "";
                         maxCharSize = gfx.MeasureString(append, font, XStringFormats.TopLeft);
-                        counter = false;
+                        riga_completa = false;
                         pos_y += XUnit.FromPoint(maxCharSize.Height + 1);
                     }
                     else
@@ -492,7 +492,7 @@ namespace PortableDocumentFormat
                 double x = 50;
 
                 int max_restituita = 0;
-                List<List<string>> tabbbb = new List<List<string>>();
+                List<List<string>> righe_per_colonna = new List<List<string>>();
 
                 List<string> da_rimettere_alla_colonna = new List<string>();
 
@@ -537,21 +537,21 @@ namespace PortableDocumentFormat
                         }
 
 
-                        if (tabbbb.Count - 1 < n_colonne)
+                        if (righe_per_colonna.Count - 1 < n_colonne)
                         { // se non ho ancora la lista per metterci i risultati, se "n_colonne" è più grande o uguale alla lunghezza al ciclo che crea le liste, ne crea una nuova
-                            tabbbb.Add(new List<string>());
+                            righe_per_colonna.Add(new List<string>());
                         }
 
                         // One entry per wrapped line. Each string keeps the trailing space added
                         // after its last word.
-                        tabbbb[n_colonne].Add(string_measure);
+                        righe_per_colonna[n_colonne].Add(string_measure);
 
 
                         // The tallest cell, in wrapped lines, sets the height of the whole row.
-                        if (max_restituita < tabbbb[n_colonne].Count)//mi servirà per creare più righe che poi serviranno per dividere le colonne secondo l'accettazione del carattere nella grandezza della riga, allocando poi le colonne potendo considerare il carattere nel vero.
+                        if (max_restituita < righe_per_colonna[n_colonne].Count)//mi servirà per creare più righe che poi serviranno per dividere le colonne secondo l'accettazione del carattere nella grandezza della riga, allocando poi le colonne potendo considerare il carattere nel vero.
                         {
 
-                            max_restituita = tabbbb[n_colonne].Count;
+                            max_restituita = righe_per_colonna[n_colonne].Count;
                         }
 
                         if (da_rimettere_alla_colonna.Count > 0)
@@ -577,7 +577,7 @@ namespace PortableDocumentFormat
                 // break here draws "Segue >>" and starts the row on the new page.
                 entra(max_restituita + 1);
 
-                foreach (List<string> i in tabbbb)
+                foreach (List<string> i in righe_per_colonna)
                 {
                     gfx.DrawRectangle(tabella_colore, x, pos_y.Point, larghezza, altezza + 10); //posX posY Altezza Larghezza
 
@@ -662,7 +662,7 @@ namespace PortableDocumentFormat
         //controlla se posso entrarci/userò ancora spazio, passando un intero delle righe che servono, se bastano si continua e ritornerà true, se non bastano se ne aggiunge una e si ritornerà false
         public bool entra(int numero_righe)
         {
-            bool append = false;
+            bool ci_sta = false;
             XUnit add = XUnit.FromPoint(font.Height) + spacing;
             // Checks whether numero_righe lines of the default font plus spacing still fit above
             // Height - 70. Returns false when a page had to be added, and true otherwise.
@@ -672,9 +672,9 @@ namespace PortableDocumentFormat
             }
             else
             {
-                append = true;
+                ci_sta = true;
             }
-            return append;
+            return ci_sta;
         }
 
     }
