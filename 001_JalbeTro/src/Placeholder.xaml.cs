@@ -20,10 +20,9 @@ namespace JalbeTro
         /// </summary>
         private void Label_GotFocus(object sender, System.Windows.RoutedEventArgs e)
         {
-            object obj = e.Source;
             Label lab = sender as Label;
             lab.Visibility = Visibility.Hidden;
-            (((lab.Parent as Grid).Children[0] as TextBox) as TextBox).Focus();
+            ((lab.Parent as Grid).Children[0] as TextBox).Focus();
         }
 
         /// <summary>
@@ -35,11 +34,11 @@ namespace JalbeTro
             System.Windows.Controls.TextBox t = sender as System.Windows.Controls.TextBox;
             if (t.Text == "")
             {
-                (((t.Parent as Grid).Children[1] as Label) as Label).Visibility = Visibility.Visible;
+                ((t.Parent as Grid).Children[1] as Label).Visibility = Visibility.Visible;
             }
             else
             {
-                (((t.Parent as Grid).Children[1] as Label) as Label).Visibility = Visibility.Hidden;
+                ((t.Parent as Grid).Children[1] as Label).Visibility = Visibility.Hidden;
             }
         }
 

@@ -181,7 +181,7 @@ namespace JalbeTro
                     pan.StackVisibility = Visibility.Visible;
                 }
 
-                ((pan.Parent as Grid) as Grid).Focus();
+                (pan.Parent as Grid).Focus();
             }
         }
     }
@@ -264,7 +264,7 @@ namespace JalbeTro
         private void ApriPannello(object sender, MouseButtonEventArgs e)
         {
             RibbonMenu ribbon = sender as RibbonMenu;
-            RibbonPanel pan = ((ribbon.Parent as TabControl) as TabControl).Parent as RibbonPanel;
+            RibbonPanel pan = (ribbon.Parent as TabControl).Parent as RibbonPanel;
 
             if (pan.StackVisibility == Visibility.Visible)
             {

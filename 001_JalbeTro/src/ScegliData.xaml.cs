@@ -30,8 +30,7 @@ namespace JalbeTro
         {
             if (data_da.SelectedDate != null)
             {
-                System.DateTime temp = (System.DateTime)data_da.SelectedDate;
-                ret.Add((temp));
+                ret.Add((System.DateTime)data_da.SelectedDate);
             }
             else
             {
@@ -39,8 +38,7 @@ namespace JalbeTro
             }
             if (data_a.SelectedDate != null)
             {
-                System.DateTime temp = (System.DateTime)data_a.SelectedDate;
-                ret.Add((temp));
+                ret.Add((System.DateTime)data_a.SelectedDate);
             }
             else
             {

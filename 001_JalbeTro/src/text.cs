@@ -35,16 +35,16 @@ namespace JalbeTro
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            ObservableCollection<string> textt = new();
+            ObservableCollection<string> testi = new();
             IEnumerable? temp = value as IEnumerable;
             List<UIElement> result = temp.Cast<UIElement>().ToList();
             // The foreach casts each element, so a non-TextBlock element throws
             // InvalidCastException.
             foreach (TextBlock tbl in result)
             {
-                textt.Add(tbl.Text);
+                testi.Add(tbl.Text);
             }
-            return textt;
+            return testi;
         }
     }
 }
