@@ -174,8 +174,8 @@ namespace ToDoList
             TableGrid myTable = null;
             int selectedIndex = tasks.IndexOf(data_grid.SelectedItem as Tasks);
             dynamic textbox;
-            string finestra;
-            bool not=false;
+            string testo;
+            bool da_pulsante=false;
             dynamic isKeydown;
             
             // This handler serves both a key press and a button click. Only a KeyDown or
@@ -189,10 +189,10 @@ namespace ToDoList
                     return;
             }
             else{
-                not = true;
+                da_pulsante = true;
             }
 
-            if (not){
+            if (da_pulsante){
                 // For a button click, the text comes from the first child of the button's parent
                 // Grid, which must be the Placeholder.
                 textbox = ((sender as Button).Parent as Grid).Children[0] as Placeholder;
@@ -202,19 +202,19 @@ namespace ToDoList
                 textbox = sender as TextBox;
                 myTable = ((sender as TextBox).TemplatedParent as Placeholder).Parent as TableGrid;
             }
-            finestra = textbox.Text;
+            testo = textbox.Text;
 
             // The placeholder prompt and an empty text never become notes. The prompt text is not
             // cleared, while any other text is.
-            if (finestra != "Scrivi le tue note")
+            if (testo != "Scrivi le tue note")
                 {
-                    if (finestra != "")
+                    if (testo != "")
                     {
                         TextBox nota = new TextBox();
                         nota.Text = textbox.Text;
                         nota.Style = (Style)Current.Resources["TextBoxListaNote"];
                         tasks[selectedIndex].lista_note.Add(nota);
-                        finestra = "";
+                        testo = "";
                     }
                     textbox.Clear();
                 }
@@ -314,8 +314,6 @@ namespace ToDoList
         {
             TabControl tabControl = Properties["tab"] as TabControl;
             TabItemText tabItem = tabControl.SelectedItem as TabItemText;
-            DataGrid DataGridCompiti = Properties["data"] as DataGrid;
-            ObservableCollection<Tasks> tasks = Properties["compiti"] as ObservableCollection<Tasks>;
 
             Border tabHeaderBorder = tabItem.Header as Border;
 
@@ -348,7 +346,6 @@ namespace ToDoList
 
                     renameTextBox.LostFocus += (s, args) =>
                     {   
-                        int x = DataGridCompiti.SelectedIndex;
                         TextBox ui_label_focused = s as TextBox;
                         ui_label_focused.Text = renameTextBox.Text;
                         (s as TextBox).Focus();
@@ -405,7 +402,6 @@ namespace ToDoList
             ObservableCollection<Tasks> tasks = Properties["compiti"] as ObservableCollection<Tasks>;
             DataGrid datagrid_compiti = Properties["data"] as DataGrid;
             datagrid_compiti.CanUserDeleteRows = true;
-            Tasks selectedTasks = datagrid_compiti.CurrentItem as Tasks;
 
             if (tasks != null)
             {
@@ -562,14 +558,14 @@ namespace ToDoList
         /// </summary>
         public void Modifica_Intestazione(object sender, RoutedEventArgs e)
         {
-            System.Windows.Controls.MenuItem checkBox = sender as System.Windows.Controls.MenuItem;
+            System.Windows.Controls.MenuItem menuItem = sender as System.Windows.Controls.MenuItem;
             DataGrid data = Properties["data"] as DataGrid;
 
             // Each call flips between two modes. The check icon is shown only while sorting,
             // resizing, reordering and virtualization are on.
             if (data.CanUserSortColumns == false)
             {
-                checkBox.Icon = new System.Windows.Controls.Image { Source = new BitmapImage(new Uri("pack://application:,,,/ToDoList;component/Image/check.ico")) };
+                menuItem.Icon = new System.Windows.Controls.Image { Source = new BitmapImage(new Uri("pack://application:,,,/ToDoList;component/Image/check.ico")) };
                 data.CanUserSortColumns = true;
                 data.CanUserResizeRows =true;
                 data.CanUserResizeColumns = true;
@@ -580,7 +576,7 @@ namespace ToDoList
              }
             else
             {
-                checkBox.Icon = new System.Windows.Controls.Image();
+                menuItem.Icon = new System.Windows.Controls.Image();
                 data.CanUserSortColumns = false;
                 data.CanUserResizeRows = false;
                 data.CanUserResizeColumns = false;
@@ -602,7 +598,6 @@ namespace ToDoList
             List<List<string>> linee = new List<List<string>>();
             string nome_scheda = (TabControl.SelectedItem as TabItemText).Text;
 
-            string path = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\ToDoList\\ToDoList.pdf";
             string path2 = "";
 
             PDF xpdf = new PDF(null);
@@ -655,17 +650,17 @@ namespace ToDoList
                 linee.Clear();
             }
 
-            using (var folderDialog = new System.Windows.Forms.SaveFileDialog())
+            using (var fileDialog = new System.Windows.Forms.SaveFileDialog())
             {
-                folderDialog.FileName = "ToDoList";
-                folderDialog.DefaultExt = ".pdf";
-                folderDialog.Filter = "PDF documents (.pdf)|*.pdf";
-                System.Windows.Forms.DialogResult result = folderDialog.ShowDialog();
+                fileDialog.FileName = "ToDoList";
+                fileDialog.DefaultExt = ".pdf";
+                fileDialog.Filter = "PDF documents (.pdf)|*.pdf";
+                System.Windows.Forms.DialogResult result = fileDialog.ShowDialog();
                 // The file is saved and opened in the default viewer only after OK with a
                 // non-blank name. Cancelling discards the document.
-                if ((result == System.Windows.Forms.DialogResult.OK) && (!string.IsNullOrWhiteSpace(folderDialog.FileName)))
+                if ((result == System.Windows.Forms.DialogResult.OK) && (!string.IsNullOrWhiteSpace(fileDialog.FileName)))
                 {
-                    path2 = folderDialog.FileName;
+                    path2 = fileDialog.FileName;
                     xpdf.salva(path2, "");
                     System.Diagnostics.Process.Start(path2);
                 }

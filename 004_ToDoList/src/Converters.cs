@@ -75,7 +75,7 @@ namespace ToDoList
         public TabItemText()
         {
             this.UpdateLayout();
-            Border label = new System.Windows.Controls.Border();
+            Border bordo = new System.Windows.Controls.Border();
             TextBox text = new TextBox();
             System.Windows.Data.Binding b = new System.Windows.Data.Binding("Text");
             b.Source = this;
@@ -83,9 +83,9 @@ namespace ToDoList
             // Throws at construction if the "TextBoxTabItem" style is missing from application
             // resources.
             text.Style = (Style)Application.Current.Resources["TextBoxTabItem"];
-            label.Child = text;
-            this.Header = label;
-            label.BorderThickness = new Thickness(1);
+            bordo.Child = text;
+            this.Header = bordo;
+            bordo.BorderThickness = new Thickness(1);
             // Not focusable, so clicking the header selects the tab instead of editing the name.
             text.Focusable = false;
             text.Background = Brushes.Transparent;

@@ -61,7 +61,7 @@ namespace ToDoList
                     foreach (XmlNode nodo1 in nodo.ChildNodes)
                     {
                         ObservableCollection<object> collezione_note = new ObservableCollection<object>();
-                        ObservableCollection<String> hystory = new ObservableCollection<string>();
+                        ObservableCollection<String> collezione_storico = new ObservableCollection<string>();
 
                         // Each task node must contain Note and Storico children; a missing one
                         // makes the enumeration throw.
@@ -75,10 +75,10 @@ namespace ToDoList
                         foreach (XmlNode nodo_nota in nodo1.SelectSingleNode("Storico")) // Storico create automaticamente
                         {
 
-                            hystory.Add(nodo_nota.InnerText);
+                            collezione_storico.Add(nodo_nota.InnerText);
                         }
 
-                        Compiti.Add(new Tasks { numero = (nodo1.SelectSingleNode("Numero")).InnerText, titolo = (nodo1.SelectSingleNode("Titolo")).InnerText, descrizione = (nodo1.SelectSingleNode("Descrizione")).InnerText, priorita = (nodo1.SelectSingleNode("Priorita")).InnerText, stato = (nodo1.SelectSingleNode("Stato")).InnerText, data_inizio = (nodo1.SelectSingleNode("DataInizio")).InnerText, data_fine = (nodo1.SelectSingleNode("DataFine")).InnerText, lista_note = collezione_note, storico = hystory });
+                        Compiti.Add(new Tasks { numero = (nodo1.SelectSingleNode("Numero")).InnerText, titolo = (nodo1.SelectSingleNode("Titolo")).InnerText, descrizione = (nodo1.SelectSingleNode("Descrizione")).InnerText, priorita = (nodo1.SelectSingleNode("Priorita")).InnerText, stato = (nodo1.SelectSingleNode("Stato")).InnerText, data_inizio = (nodo1.SelectSingleNode("DataInizio")).InnerText, data_fine = (nodo1.SelectSingleNode("DataFine")).InnerText, lista_note = collezione_note, storico = collezione_storico });
                     }
                 }
             }
@@ -104,7 +104,7 @@ namespace ToDoList
 
         private void Aggiungi_Riga(object sender, object e)
         {
-            var testo = (App)System.Windows.Application.Current;
+            var app = (App)System.Windows.Application.Current;
             // Clicks pass RoutedEventArgs and always proceed; key presses proceed only for Return.
             if (e is KeyEventArgs && ((KeyEventArgs)e).Key != Key.Return)
             {
@@ -117,7 +117,7 @@ namespace ToDoList
                 Compiti.Add(new Tasks { numero = (Compiti.Count + 1).ToString(), titolo = this.txtCompiti.Text, priorita = "Media", data_inizio = DateTime.Now.ToString("dd/MM/yyyy HH:mm"), data_fine = "", stato = "In corso", descrizione = "", note = "", dettagli = false });
                 this.txtCompiti.Text = string.Empty;
 
-                testo.AggiornaNumeriRighe();
+                app.AggiornaNumeriRighe();
 
             }
             else MessageBox.Show("Inserisci un titolo per il compito.");      // Popup --> Inserire un titolo per il compito
