@@ -80,7 +80,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P1_nuovo_documento_ha_pagina_1_con_intestazione()
+        public void nuovo_documento_ha_pagina_1_con_intestazione()
         {
             PDF pdf = new PDF();
             Assert.Equal(70, pdf.pos_y.Point);
@@ -90,7 +90,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P2_scrivi_va_a_capo_nella_larghezza_e_sui_newline()
+        public void scrivi_va_a_capo_nella_larghezza_e_sui_newline()
         {
             PDF pdf = new PDF();
             string testo = Parole(40);
@@ -106,7 +106,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P2_scrivi_centrato_e_spostato()
+        public void scrivi_centrato_e_spostato()
         {
             PDF pdf = new PDF();
             pdf.scrivi("centro", XBrushes.Black, true);
@@ -117,7 +117,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P2_scrivi_oltre_il_fondo_aggiunge_pagina_con_segue_e_intestazione()
+        public void scrivi_oltre_il_fondo_aggiunge_pagina_con_segue_e_intestazione()
         {
             PDF pdf = new PDF();
             for (int i = 0; i < 40; i++)
@@ -135,7 +135,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P2_set_font_cambia_il_passo_delle_righe()
+        public void set_font_cambia_il_passo_delle_righe()
         {
             PDF pdf = new PDF();
             pdf.set_font("Tahoma", 24, XFontStyleEx.Bold);
@@ -146,7 +146,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P2_addY_ed_entra_cambiano_pagina_sotto_altezza_meno_70()
+        public void addY_ed_entra_cambiano_pagina_sotto_altezza_meno_70()
         {
             PDF pdf = new PDF();
             pdf.addY(700);
@@ -163,7 +163,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P3_intestazione_con_immagine_e_testo_e_pie_di_pagina()
+        public void intestazione_con_immagine_e_testo_e_pie_di_pagina()
         {
             string file = Path.Combine(cartella, "icona.png");
             File.WriteAllBytes(file, png);
@@ -184,7 +184,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P4_linea_e_riquadro_anche_oltre_il_cambio_pagina()
+        public void linea_e_riquadro_anche_oltre_il_cambio_pagina()
         {
             PDF pdf = new PDF();
             pdf.linea(0);
@@ -207,7 +207,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P5_tabella_vuota_disegna_la_griglia()
+        public void tabella_vuota_disegna_la_griglia()
         {
             PDF pdf = new PDF();
             pdf.tabella(2, 3, XColors.Black);
@@ -219,7 +219,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P5_tabella_piena_con_cella_lunga_ha_riga_piu_alta()
+        public void tabella_piena_con_cella_lunga_ha_riga_piu_alta()
         {
             PDF pdf = new PDF();
             pdf.tabella(new List<List<string>>
@@ -236,7 +236,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P5_tabella_piena_parola_piu_larga_della_cella_e_riga_alta_in_fondo()
+        public void tabella_piena_parola_piu_larga_della_cella_e_riga_alta_in_fondo()
         {
             PDF pdf = new PDF();
             List<List<string>> parola_lunga = new List<List<string>> { new List<string> { "Precipitevolissimevolmente e poi" } };
@@ -253,7 +253,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P6_salva_regole_del_nome_e_documento_nuovo()
+        public void salva_regole_del_nome_e_documento_nuovo()
         {
             PDF pdf = new PDF();
             pdf.scrivi("primo", XBrushes.Black);

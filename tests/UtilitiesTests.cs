@@ -28,7 +28,7 @@ namespace Tests
         }
 
         [Fact]
-        public void U1_database_select_insert_delete_query_errata_e_chiusura()
+        public void database_select_insert_delete_query_errata_e_chiusura()
         {
             string file_log = Path.Combine(cartella, "db.log");
             File.Delete("ERROR.LOG");
@@ -58,7 +58,7 @@ namespace Tests
         }
 
         [Fact]
-        public void U3_log_nome_di_default_con_template()
+        public void log_nome_di_default_con_template()
         {
             string prima = Process.GetCurrentProcess().ProcessName + DateTime.Now.ToString("_yyyyMMdd_HHmm") + ".log";
             LogFile log = new LogFile();
@@ -70,7 +70,7 @@ namespace Tests
         }
 
         [Fact]
-        public void U3_log_livelli_con_e_senza_template_ed_ERROR_LOG()
+        public void log_livelli_con_e_senza_template_ed_ERROR_LOG()
         {
             File.Delete("ERROR.LOG");
             string semplice = Path.Combine(cartella, "semplice.log");
@@ -97,7 +97,7 @@ namespace Tests
         }
 
         [Fact]
-        public void U4_excel_crea_scrive_legge_rinomina_e_riapre()
+        public void excel_crea_scrive_legge_rinomina_e_riapre()
         {
             string file = Path.Combine(cartella, "prova.xlsx");
             Excel excel = new Excel();
@@ -130,7 +130,7 @@ namespace Tests
         }
 
         [Fact]
-        public void U5_cartella_corrente_e_asc()
+        public void cartella_corrente_e_asc()
         {
             Assert.Equal(Environment.CurrentDirectory.ToUpper(), u.CurDir());
             Assert.Equal(65, u.asc('A'));
@@ -139,7 +139,7 @@ namespace Tests
         }
 
         [Fact]
-        public void U5_ExtractBetween_sina_desa()
+        public void ExtractBetween_sina_desa()
         {
             Assert.Equal("Mario", u.ExtractBetween("Nome: Mario; Età: 40", "Nome:", ";"));
             Assert.Equal("Età: 40", u.ExtractBetween("Nome: Mario; Età: 40", ";", ""));
@@ -155,7 +155,7 @@ namespace Tests
         }
 
         [Fact]
-        public void U5_compara_depura_comparacat()
+        public void compara_depura_comparacat()
         {
             Assert.Equal("ROSSIMARIO", u.depura("Rossi, Mario 2è"));
             Assert.True(u.compara("Rossi", "Rassi"));
@@ -168,7 +168,7 @@ namespace Tests
         }
 
         [Fact]
-        public void U5_parole_e_RimuoviNDG()
+        public void parole_e_RimuoviNDG()
         {
             Assert.Equal(3, u.quante_parole("uno due tre"));
             Assert.Equal(3, u.quante_parole("uno  due"));
@@ -179,7 +179,7 @@ namespace Tests
         }
 
         [Fact]
-        public void U6_check_cf_partita_iva()
+        public void check_cf_partita_iva()
         {
             Assert.True(u.check_cf("12345678903"));
             // somma che finisce per 0: la cifra di controllo è l'ultima di 10
@@ -190,7 +190,7 @@ namespace Tests
         }
 
         [Fact]
-        public void U7_risolviCF_nome_cognome_data_e_sesso()
+        public void risolviCF_nome_cognome_data_e_sesso()
         {
             Assert.True(u.risolviCF("RSSMRA80A01H501U", "ROSSI MARIO", out string cognome, out string nome));
             Assert.Equal(("ROSSI", "MARIO"), (cognome, nome));
@@ -221,7 +221,7 @@ namespace Tests
         }
 
         [Fact]
-        public void U8_extractP7M_der_e_base64()
+        public void extractP7M_der_e_base64()
         {
             // firmato con openssl smime -sign -nodetach -outform DER, contenuto "Contenuto firmato di prova\n"
             const string base64 = "MIIBJgYJKoZIhvcNAQcCoIIBFzCCARMCAQExDzANBglghkgBZQMEAgEFADAqBgkqhkiG9w0BBwGgHQQbQ29udGVudXRvIGZpcm1hdG8gZGkgcHJvdmEKMYHQMIHNAgEBMCcwDzENMAsGA1UEAwwEVGVzdAIUMmcGLiaMflhmZ6+jXjbrGL7cFP8wDQYJYIZIAWUDBAIBBQAwDQYJKoZIhvcNAQEBBQAEgYBLCHBvIb6eMdL8+XgDh1Asu3t2PEMdGPm6BjJjtZjbbCyMQcB9zY2D0Bn+tblSJ1kaJ79riORHV+fJKZyzXH0XgPj+zOiJv3P6Cgd8q29Q4/aLWeW2zQvmLHukUgM0F/u44BtZTuSrNsVPMuVU92HTU/k5fjkccVONW2Vn+FnaYg==";
@@ -236,13 +236,13 @@ namespace Tests
         }
 
         [Fact]
-        public void U9_getIP_da_un_indirizzo_IPv4()
+        public void getIP_da_un_indirizzo_IPv4()
         {
             Assert.Equal(AddressFamily.InterNetwork, IPAddress.Parse(u.getIP()).AddressFamily);
         }
 
         [Fact]
-        public void U10_inviaMail_consegna_un_eml()
+        public void inviaMail_consegna_un_eml()
         {
             string outbox = Path.Combine(cartella, "outbox");
             string allegato = Path.Combine(cartella, "allegato.txt");

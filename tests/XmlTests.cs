@@ -21,7 +21,7 @@ namespace Tests
         }
 
         [Fact]
-        public void X1_root_con_e_senza_schema()
+        public void root_con_e_senza_schema()
         {
             string nome = NuovoFile();
             XDocument doc = Salva(new XML.XML(nome, "ListaSchede", "ToDoList"), nome);
@@ -34,7 +34,7 @@ namespace Tests
         }
 
         [Fact]
-        public void X2_nodi_attributi_valori_commenti()
+        public void nodi_attributi_valori_commenti()
         {
             string nome = NuovoFile();
             XML.XML file = new XML.XML(nome, "root");
@@ -59,7 +59,7 @@ namespace Tests
         }
 
         [Fact]
-        public void X3_salva_chiude_i_nodi_aperti()
+        public void salva_chiude_i_nodi_aperti()
         {
             string nome = NuovoFile();
             XML.XML file = new XML.XML(nome, "root");
